@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public class FogRenderingSetActive : MonoBehaviour {
+
+    public bool setActiveParameter = true;
+
+	void Start() {
+        RenderSettings.fog = setActiveParameter;
+    }
+}

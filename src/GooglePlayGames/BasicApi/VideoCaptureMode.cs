@@ -1,0 +1,14 @@
+using UnityEngine;
+
+namespace GooglePlayGames.BasicApi
+{
+    /// <summary>
+    /// Unknown is -1 and File zero, so Stream is 1.
+    /// </summary>
+    public enum VideoCaptureMode
+    {
+        Unknown = -1,
+        File = 0,
+        Stream
+    }
+}
