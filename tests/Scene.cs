@@ -3,6 +3,7 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.SceneManagement;
+using UnityEngine.UI;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -44,4 +45,24 @@ public abstract class EngineTest
         }
         return seen;
     }
+}
+
+public abstract class MenuTest : EngineTest
+{
+    /// <summary>The Menu scene: the boot controllers, then SceneMenu on the object tagged MenuScript, started.</summary>
+    protected static SceneMenu Menu(Action<SceneMenu> setup = null)
+    {
+        Boot();
+        SceneMenu menu = Engine.Spawn<SceneMenu>(setup: m =>
+        {
+            m.gameObject.tag = "MenuScript";
+            m.btnUnlockLevel.AddComponent<UnityEngine.UI.Button>();
+            setup?.Invoke(m);
+        });
+        Engine.Step();
+        return menu;
+    }
+
+    protected static void SignIn() => Social.localUser.Authenticate(ok => { });
+    protected static GooglePlayGames.PlayGamesPlatform PlayGames => GooglePlayGames.PlayGamesPlatform.Instance;
 }
