@@ -182,7 +182,14 @@ namespace UnityEngine
         internal Transform parentTransform;
         internal readonly List<Transform> children = new List<Transform>();
         public Vector3 localPosition { get; set; }
-        public Quaternion localRotation { get; set; } = Quaternion.identity;
+        Quaternion local = Quaternion.identity;
+
+        /// <summary>Kept normalized, as Unity does with a rotation given to a transform.</summary>
+        public Quaternion localRotation
+        {
+            get => local;
+            set { float n = (float)Math.Sqrt(Quaternion.Dot(value, value)); local = new Quaternion(value.x / n, value.y / n, value.z / n, value.w / n); }
+        }
 
         Transform Alive => destroyed ? throw new MissingReferenceException("The object of type 'Transform' has been destroyed but you are still trying to access it.") : this;
 

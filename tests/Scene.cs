@@ -1,6 +1,7 @@
 // Test helpers: every test starts from Engine.Reset(); Scene builds what the game's scenes would hold.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
@@ -65,4 +66,55 @@ public abstract class MenuTest : EngineTest
 
     protected static void SignIn() => Social.localUser.Authenticate(ok => { });
     protected static GooglePlayGames.PlayGamesPlatform PlayGames => GooglePlayGames.PlayGamesPlatform.Instance;
+}
+
+public abstract class LevelTest : MenuTest
+{
+    protected static UltimateJoystick Move, Look;
+    protected static GameController Game => GameController.Instance;
+    protected static MobileFPSController Player => Game.firstPersonController.GetComponent<MobileFPSController>();
+    protected static AudioClip Clip(float seconds = 1f) => AudioClip.Create("clip", (int)(44100 * seconds), 1, 44100, false);
+
+    /// <summary>An arrow object whose first child is the visible arrow.</summary>
+    protected static TargetArrow Arrow(string name = "TargetArrow")
+    {
+        var arrow = new GameObject(name);
+        new GameObject("Arrow").transform.SetParent(arrow.transform);
+        return arrow.AddComponent<TargetArrow>();
+    }
+
+    /// <summary>A level as the scenes build it: the player (camera child with MotionBlur first), GameController with its GUI, PlayerSounds, joysticks.</summary>
+    protected static GameController Level(bool vr = false)
+    {
+        PlayerPrefs.SetInt("VR", vr ? 1 : 0);
+        PlayerPrefs.SetString("CurrentDifficulty", PlayerPrefs.GetString("CurrentDifficulty", "Normal"));
+        Boot();
+        Move = new GameObject("Movement").AddComponent<UltimateJoystick>();
+        Look = new GameObject("Rotation").AddComponent<UltimateJoystick>();
+        MobileFPSController player = Engine.Spawn<MobileFPSController>("Player", p =>
+        {
+            p.tag = "Player";
+            p.gameObject.AddComponent<CharacterController>();
+            p.gameObject.AddComponent<AudioSource>();
+            p.myCamera.tag = "MainCamera";
+            p.myCamera.transform.SetParent(p.transform, false);
+            p.myCamera.gameObject.AddComponent<UnityStandardAssets.ImageEffects.MotionBlur>().enabled = false;
+            p.playerCameraVr.SetParent(p.transform, false);
+            p.footstepSounds = new[] { Clip(), Clip(), Clip() };
+            p.gameObject.AddComponent<PlayerHealth>().visualDamage = new GameObject("VisualDamage");
+        });
+        PlayerSounds sounds = Engine.Spawn<PlayerSounds>("PlayerSounds", s =>
+        {
+            s.tag = "PlayerSounds";
+            s.soundsBreath = Enumerable.Range(0, 20).Select(_ => Clip(2f)).ToArray();
+        });
+        return Engine.Spawn<GameController>("GameController", g =>
+        {
+            g.tag = "GameController";
+            g.firstPersonController = player.gameObject;
+            (g.targetArrow, g.targetArrow_VR) = (Arrow(), Arrow("TargetArrow_VR"));
+            g.controlsImages = new[] { new GameObject("Stick").AddComponent<Image>() };
+            sounds.transform.SetParent(g.transform);
+        });
+    }
 }
