@@ -58,6 +58,9 @@ public abstract class MenuTest : EngineTest
         {
             m.gameObject.tag = "MenuScript";
             m.btnUnlockLevel.AddComponent<UnityEngine.UI.Button>();
+            foreach (GameObject panel in new[] { m.panelWarningEarlyAcces, m.panelSelectLevel, m.panelVrInformation, m.panelSelectDisplayMode,
+                m.panelWarningAdFail, m.panelSelectDifficulty, m.panelSettings, m.panelPlayGamesInfo, m.panelMedals })
+                panel.SetActive(false);
             setup?.Invoke(m);
         });
         Engine.Step();
