@@ -103,14 +103,14 @@ namespace UnityEngine
         public void Stop() => isStopped = true;
         public void Resume() => isStopped = false;
 
-        /// <summary>Each frame: straight toward the destination at speed, halting within stoppingDistance.</summary>
+        /// <summary>Each frame: a step straight toward the destination at speed, until it is within stoppingDistance.</summary>
         internal void Tick()
         {
             if (!enabled || isStopped || !hasDestination) return;
             Vector3 to = destination - transform.position;
             float distance = to.magnitude;
             if (distance <= stoppingDistance) return;
-            transform.position += to / distance * Math.Min(speed * Time.deltaTime, distance - stoppingDistance);
+            transform.position += to / distance * Math.Min(speed * Time.deltaTime, distance);
             var flat = new Vector3(to.x, 0, to.z);
             if (updateRotation && flat.sqrMagnitude > 1e-6f) transform.rotation = Quaternion.LookRotation(flat);
         }
