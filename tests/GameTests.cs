@@ -241,8 +241,6 @@ public class GameTests : LevelTest
     static QuestLevelTutorial Tutorial() =>
         Engine.Spawn<QuestLevelTutorial>(setup: q => (q.gameController, q.player) = (Game.gameObject, Player.transform));
 
-    static bool MessageShown(string start, float within) => RunUntil(() => Game.GetGuiTextMessage().text.StartsWith(start), within);
-
     [Fact]
     public void J30_tutorial_waits_for_each_control_then_exits_to_win_screen()
     {

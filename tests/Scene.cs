@@ -86,38 +86,76 @@ public abstract class LevelTest : MenuTest
         return arrow.AddComponent<TargetArrow>();
     }
 
-    /// <summary>A level as the scenes build it: the player (camera child with MotionBlur first), GameController with its GUI, PlayerSounds, joysticks.</summary>
-    protected static GameController Level(bool vr = false)
+    /// <summary>
+    /// A level as the scenes build it: the player tagged Player (T on it, with MobileFPSController, CharacterController,
+    /// AudioSource, PlayerHealth, the camera with MotionBlur as first child), GameController with its GUI and PlayerSounds,
+    /// the two joysticks; a quest on the player is linked to the GameController and an IngameAdController.
+    /// </summary>
+    protected static GameController Level(bool vr = false) => Level<MobileFPSController>(vr);
+
+    protected static GameController Level<T>(bool vr = false, Action<T> setup = null) where T : Component
     {
         PlayerPrefs.SetInt("VR", vr ? 1 : 0);
         PlayerPrefs.SetString("CurrentDifficulty", PlayerPrefs.GetString("CurrentDifficulty", "Normal"));
         Boot();
         Move = new GameObject("Movement").AddComponent<UltimateJoystick>();
         Look = new GameObject("Rotation").AddComponent<UltimateJoystick>();
-        MobileFPSController player = Engine.Spawn<MobileFPSController>("Player", p =>
+        T main = Engine.Spawn<T>("Player", p =>
         {
             p.tag = "Player";
+            var player = p as MobileFPSController ?? p.gameObject.AddComponent<MobileFPSController>();
             p.gameObject.AddComponent<CharacterController>();
             p.gameObject.AddComponent<AudioSource>();
-            p.myCamera.tag = "MainCamera";
-            p.myCamera.transform.SetParent(p.transform, false);
-            p.myCamera.gameObject.AddComponent<UnityStandardAssets.ImageEffects.MotionBlur>().enabled = false;
-            p.playerCameraVr.SetParent(p.transform, false);
-            p.footstepSounds = new[] { Clip(), Clip(), Clip() };
-            p.gameObject.AddComponent<PlayerHealth>().visualDamage = new GameObject("VisualDamage");
+            player.myCamera = new GameObject("Camera") { tag = "MainCamera" }.AddComponent<Camera>();
+            player.myCamera.transform.SetParent(p.transform, false);
+            player.myCamera.gameObject.AddComponent<UnityStandardAssets.ImageEffects.MotionBlur>().enabled = false;
+            player.playerCameraVr = new GameObject("CameraVR").transform;
+            player.playerCameraVr.SetParent(p.transform, false);
+            player.footstepSounds = new[] { Clip(), Clip(), Clip() };
+            PlayerHealth health = p.gameObject.AddComponent<PlayerHealth>();
+            (health.visualDamage, health.damageSound, health.dyingSound) = (new GameObject("VisualDamage"), Clip(), Clip());
         });
         PlayerSounds sounds = Engine.Spawn<PlayerSounds>("PlayerSounds", s =>
         {
             s.tag = "PlayerSounds";
             s.soundsBreath = Enumerable.Range(0, 20).Select(_ => Clip(2f)).ToArray();
         });
-        return Engine.Spawn<GameController>("GameController", g =>
+        GameController game = Engine.Spawn<GameController>("GameController", g =>
         {
             g.tag = "GameController";
-            g.firstPersonController = player.gameObject;
+            g.firstPersonController = main.gameObject;
             (g.targetArrow, g.targetArrow_VR) = (Arrow(), Arrow("TargetArrow_VR"));
             g.controlsImages = new[] { new GameObject("Stick").AddComponent<Image>() };
             sounds.transform.SetParent(g.transform);
         });
+        if (main is Quest quest) (quest.gameController, quest.ingameAdController) = (game.gameObject, Ads());
+        setup?.Invoke(main);
+        return game;
     }
+
+    /// <summary>The level's IngameAdController, its button labelled "Watch an ad".</summary>
+    protected static IngameAdController Ads(Action<IngameAdController> setup = null)
+    {
+        IngameAdController ads = Engine.Spawn<IngameAdController>(setup: a =>
+        {
+            (a.gameController, a.player, a.targetArrow) = (Game, Player.transform, Game.targetArrow);
+            a.buttonShowAd.gameObject.AddComponent<Text>().text = "Watch an ad";
+            setup?.Invoke(a);
+        });
+        Game.ingameAdController = ads;
+        return ads;
+    }
+
+    protected static bool MessageShown(string start, float within) => RunUntil(() => Game.GetGuiTextMessage().text.StartsWith(start), within);
+    protected static bool VoiceShown(string text, float within) => RunUntil(() => Game.guiQuestText.text.StartsWith("Voice: \"" + text), within);
+
+    /// <summary>A one-shot source of AudioSource.PlayClipAtPoint is playing that clip.</summary>
+    protected static bool Played(AudioClip clip) =>
+        GameObject.FindGameObjectsWithTag("Untagged").Any(go => go.name == "One shot audio" && go.GetComponent<AudioSource>().clip == clip);
+
+    protected static T Main<T>() where T : Component => Player.GetComponent<T>();
+
+    /// <summary>A collider of that tag, as the physics engine hands it to OnTriggerEnter.</summary>
+    protected static Collider Touching(string tag) => new GameObject(tag) { tag = tag }.AddComponent<SphereCollider>();
+
 }

@@ -64,13 +64,7 @@ public class ServiceTests : LevelTest
     static IngameAdController InGameAds(Transform[] items, bool useAds = true)
     {
         Level();
-        IngameAdController ads = Engine.Spawn<IngameAdController>(setup: a =>
-        {
-            (a.gameController, a.player, a.targetArrow, a.useAds) = (Game, Player.transform, Game.targetArrow, useAds);
-            a.buttonShowAd.gameObject.AddComponent<Text>().text = "Watch an ad";
-            (a.questItems, a.containsMultipleItems, a.useWallhack) = (items, new[] { true, false }, new[] { true, false });
-        });
-        Game.ingameAdController = ads;
+        IngameAdController ads = Ads(a => (a.useAds, a.questItems, a.containsMultipleItems, a.useWallhack) = (useAds, items, new[] { true, false }, new[] { true, false }));
         Engine.Step();
         return ads;
     }
