@@ -37,7 +37,7 @@ public class FadeInOut : MonoBehaviour
 
     void StartScene()
     {
-        FadeToClear();
+        StartCoroutine(FadeToClear());
         if (FadeImg.color.a <= 0.05f)
         {
             FadeImg.color = Color.clear;
@@ -48,7 +48,7 @@ public class FadeInOut : MonoBehaviour
     public void EndScene(int SceneNumber)
     {
         FadeImg.enabled = true;
-        FadeToBlack();
+        StartCoroutine(FadeToBlack());
     }
 
 }

@@ -24,12 +24,12 @@ public abstract class EngineTest
     }
 
     /// <summary>Steps until the condition holds, at most the given seconds; true when it held.</summary>
-    protected static bool RunUntil(Func<bool> condition, float seconds)
+    protected static bool RunUntil(Func<bool> condition, float seconds, float step = 0.02f)
     {
-        for (float t = 0; t < seconds; t += 0.02f)
+        for (float t = 0; t < seconds; t += step)
         {
             if (condition()) return true;
-            Engine.Step();
+            Engine.Step(step);
         }
         return condition();
     }
