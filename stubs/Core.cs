@@ -59,8 +59,6 @@ namespace UnityEngine
         public bool activeInHierarchy => !destroyed && activeSelf && (transform.parent is null || transform.parent.gameObject.activeInHierarchy);
         public GameObject gameObject => this;
 
-        public GameObject() : this("New Game Object") { }
-
         public GameObject(string name)
         {
             this.name = name;
@@ -110,8 +108,6 @@ namespace UnityEngine
         public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) =>
             Engine.SendMessage(this, methodName, value, options);
 
-        public void SendMessage(string methodName, SendMessageOptions options) => SendMessage(methodName, null, options);
-
         /// <summary>Active objects only.</summary>
         public static GameObject FindGameObjectWithTag(string tag) => FindGameObjectsWithTag(tag).FirstOrDefault();
 
@@ -131,9 +127,7 @@ namespace UnityEngine
         public T GetComponentInChildren<T>() => gameObject.GetComponentInChildren<T>();
         public T[] GetComponentsInChildren<T>() => gameObject.GetComponentsInChildren<T>();
         public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) =>
-            gameObject.SendMessage(methodName, value, options);
-        public void SendMessage(string methodName, SendMessageOptions options) => gameObject.SendMessage(methodName, null, options);
-    }
+            gameObject.SendMessage(methodName, value, options);    }
 
     public class Behaviour : Component
     {

@@ -34,20 +34,16 @@ namespace UnityEngine
         }
     }
 
-    public enum ForceMode { Force = 0, Impulse = 1, VelocityChange = 2, Acceleration = 5 }
+    public enum ForceMode { Force = 0, Impulse = 1 }
 
     public class Rigidbody : Component
     {
         public bool useGravity { get; set; } = true;
-        public float mass { get; set; } = 1f;
         public Vector3 velocity { get; set; }
 
-        public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force)
-        {
-            if (mode == ForceMode.Impulse) velocity += force / mass;
-            else if (mode == ForceMode.VelocityChange) velocity += force;
-            else velocity += force / (mode == ForceMode.Force ? mass : 1f) * Time.deltaTime;
-        }
+        /// <summary>On a body of mass 1: an impulse changes the velocity at once, a force over the frame.</summary>
+        public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force) =>
+            velocity += mode == ForceMode.Impulse ? force : force * Time.deltaTime;
     }
 
     public struct RaycastHit

@@ -19,22 +19,15 @@ namespace UnityEngine
     {
         public Color color { get; set; } = Color.white;
         public Shader shader { get; set; }
-        public Material() { }
-        public Material(Material source) { name = source.name; color = source.color; shader = source.shader; }
     }
 
     public class Renderer : Component
     {
         Material instance;
         public bool enabled { get; set; } = true;
-        public Material sharedMaterial { get; set; }
 
-        /// <summary>This renderer's own copy of its material, made on first use.</summary>
-        public Material material
-        {
-            get => instance ??= sharedMaterial == null ? new Material() : new Material(sharedMaterial);
-            set => instance = value;
-        }
+        /// <summary>This renderer's own material, made on first use.</summary>
+        public Material material => instance ??= new Material();
     }
 
     public class MeshRenderer : Renderer { }

@@ -32,7 +32,6 @@ namespace UnityEngine
         public static int GetInt(string key, int defaultValue = 0) => values.TryGetValue(key, out object v) && v is int i ? i : defaultValue;
         public static float GetFloat(string key, float defaultValue = 0f) => values.TryGetValue(key, out object v) && v is float f ? f : defaultValue;
         public static string GetString(string key, string defaultValue = "") => values.TryGetValue(key, out object v) && v is string s ? s : defaultValue;
-        public static bool HasKey(string key) => values.ContainsKey(key);
         public static void DeleteAll() => values.Clear();
     }
 
@@ -54,7 +53,7 @@ namespace UnityEngine
         internal static void Reset() { logs.Clear(); exceptions.Clear(); }
     }
 
-    public enum RuntimePlatform { WindowsEditor = 7, LinuxPlayer = 13, Android = 11, IPhonePlayer = 8 }
+    public enum RuntimePlatform { LinuxPlayer = 13, Android = 11 }
 
     public static class Application
     {
@@ -95,7 +94,7 @@ namespace UnityEngine
         public static bool fog { get; set; }
     }
 
-    public enum KeyCode { None = 0, Escape = 27, Space = 32, Mouse0 = 323, Mouse1 = 324, JoystickButton0 = 330 }
+    public enum KeyCode { None = 0, Escape = 27, Mouse0 = 323, JoystickButton0 = 330 }
 
     /// <summary>The host presses and releases keys; each press or release counts for the next frame only.</summary>
     public static class Input

@@ -9,9 +9,12 @@ using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-public abstract class EngineTest
+public abstract class EngineTest : IDisposable
 {
     protected EngineTest() => Engine.Reset();
+
+    /// <summary>No script threw along the way.</summary>
+    public void Dispose() => Assert.Empty(Debug.exceptions);
 
     protected static string ActiveScene => SceneManager.GetActiveScene().name;
 
