@@ -6,14 +6,6 @@ using Xunit;
 
 public class EffectTests : LevelTest
 {
-    static GameObject Thing(string name = "Thing", Transform parent = null, bool active = true)
-    {
-        var thing = new GameObject(name);
-        thing.transform.SetParent(parent);
-        thing.SetActive(active);
-        return thing;
-    }
-
     static GameObject[] OneShots => GameObject.FindGameObjectsWithTag("Untagged").Where(go => go.name == "One shot audio").ToArray();
 
     [Fact]

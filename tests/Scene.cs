@@ -156,6 +156,14 @@ public abstract class LevelTest : MenuTest
     protected static bool Played(AudioClip clip) =>
         GameObject.FindGameObjectsWithTag("Untagged").Any(go => go.name == "One shot audio" && go.GetComponent<AudioSource>().clip == clip);
 
+    protected static GameObject Thing(string name = "Thing", Transform parent = null, bool active = true)
+    {
+        var thing = new GameObject(name);
+        thing.transform.SetParent(parent);
+        thing.SetActive(active);
+        return thing;
+    }
+
     protected static T Main<T>() where T : Component => Player.GetComponent<T>();
 
     /// <summary>A collider of that tag, as the physics engine hands it to OnTriggerEnter.</summary>

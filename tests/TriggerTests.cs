@@ -8,13 +8,6 @@ public class TriggerTests : LevelTest
     static void Enter(Component trigger, string tag = "Player") => trigger.SendMessage("OnTriggerEnter", Touching(tag));
     static void Exit(Component trigger, string tag = "Player") => trigger.SendMessage("OnTriggerExit", Touching(tag));
 
-    static GameObject Thing(bool active = true)
-    {
-        var thing = new GameObject("Thing");
-        thing.SetActive(active);
-        return thing;
-    }
-
     [Fact]
     public void J44_set_active_once_or_again_and_destroy_after()
     {
@@ -39,7 +32,7 @@ public class TriggerTests : LevelTest
     [Fact]
     public void J45_zone_sets_value_inside_and_opposite_on_exit()
     {
-        GameObject a = Thing(false);
+        GameObject a = Thing(active: false);
         var zone = Engine.Spawn<TriggerZoneSetActive>(setup: t => t.targetObject = new[] { a });
         Enter(zone, "Enemy");
         Assert.False(a.activeSelf);
@@ -188,7 +181,7 @@ public class TriggerTests : LevelTest
     [Fact]
     public void J54_light_flicker_scripts_switched_after_delay()
     {
-        LightFlicker flicker = Thing(false).AddComponent<LightFlicker>();
+        LightFlicker flicker = Thing(active: false).AddComponent<LightFlicker>();
         var trigger = Engine.Spawn<TriggerSetActiveLightFlickerScript>(setup: t =>
             (t.targetScripts, t.setActiveParameter, t.setActiveDelay, t.destroyAfterFinish, t.destroyDelay) = (new[] { flicker }, false, 1f, true, 1f));
         Enter(trigger);
