@@ -39,7 +39,7 @@ namespace UnityEngine
         }
 
         public static T FindObjectOfType<T>() where T : Object =>
-            Engine.Live().Where(go => go.activeInHierarchy).SelectMany(go => go.components).OfType<T>().FirstOrDefault();
+            Engine.Active<T>().FirstOrDefault();
     }
 
     public sealed class MissingReferenceException : Exception

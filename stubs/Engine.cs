@@ -59,8 +59,7 @@ namespace UnityEngine
             foreach (Invocation inv in invokes.Where(i => i.frame <= frame && Time.now >= i.at - Epsilon).ToList())
                 if (invokes.Remove(inv) && inv.owner) Invoke(inv.owner, inv.method, null);
             Resume(c => c.waitingFor == null || c.waitingFor is WaitForSeconds && Time.now >= c.resumeAt - Epsilon);
-            foreach (NavMeshAgent agent in Live().Where(go => go.activeInHierarchy).SelectMany(go => go.GetComponents<NavMeshAgent>()).ToList())
-                agent.Tick();
+            foreach (NavMeshAgent agent in Active<NavMeshAgent>()) agent.Tick();
             Resume(c => c.waitingFor is WaitForEndOfFrame);
             pastEndOfFrame = true;
             Input.EndFrame();
@@ -109,9 +108,11 @@ namespace UnityEngine
 
         internal static IEnumerable<GameObject> Live() => objects.Where(go => !go.destroyed).ToList();
 
-        static List<MonoBehaviour> Running(bool startedOnly) => Live().Where(go => go.activeInHierarchy)
-            .SelectMany(go => go.components.OfType<MonoBehaviour>())
-            .Where(mb => !mb.destroyed && mb.enabled && (mb.started || !startedOnly)).ToList();
+        /// <summary>The live components of type T on active objects.</summary>
+        internal static List<T> Active<T>() => Live().Where(go => go.activeInHierarchy).SelectMany(go => go.GetComponents<T>()).ToList();
+
+        static List<MonoBehaviour> Running(bool startedOnly) =>
+            Active<MonoBehaviour>().Where(mb => mb.enabled && (mb.started || !startedOnly)).ToList();
 
         // ---------------- activation ----------------
 

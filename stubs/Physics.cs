@@ -62,7 +62,7 @@ namespace UnityEngine
             hitInfo = default;
             Vector3 d = direction.normalized;
             float best = float.MaxValue;
-            foreach (Collider c in Engine.Live().Where(go => go.activeInHierarchy).SelectMany(go => go.GetComponents<Collider>()))
+            foreach (Collider c in Engine.Active<Collider>())
             {
                 if (!c.enabled || c.isTrigger) continue;
                 Vector3 oc = origin - c.Center;
