@@ -28,7 +28,14 @@ SceneManager.sceneLoaded += (loaded, mode) =>
     }
     else if (loaded.name == "Menu")
     {
-        menu = Engine.Spawn<SceneMenu>(setup: m => m.gameObject.tag = "MenuScript");
+        menu = Engine.Spawn<SceneMenu>(setup: m =>
+        {
+            m.gameObject.tag = "MenuScript";
+            m.btnUnlockLevel.AddComponent<Button>();
+            foreach (GameObject panel in new[] { m.panelWarningEarlyAcces, m.panelSelectLevel, m.panelVrInformation, m.panelSelectDisplayMode,
+                m.panelWarningAdFail, m.panelSelectDifficulty, m.panelSettings, m.panelPlayGamesInfo, m.panelMedals })
+                panel.SetActive(false);
+        });
     }
 };
 

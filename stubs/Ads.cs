@@ -1,6 +1,6 @@
 // Stand-ins for the ad services: Unity Ads (UnityEngine.Advertisements) and Chartboost (ChartboostSDK, with its
-// MiniJSON helper namespace). Not the services: an ad becomes ready 3 s of game time after it is asked for (and again
-// 3 s after it was shown); a show is kept where a run can see it and reports that the ad was watched.
+// MiniJSON helper namespace). Not the services: an ad becomes ready 3 s of real (unscaled) time after it is asked for
+// (and again 3 s after it was shown); a show is kept where a run can see it and reports that the ad was watched.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -27,17 +27,17 @@ namespace UnityEngine.Advertisements
         public static void Initialize(string gameId, bool testMode = false)
         {
             isInitialized = true;
-            initializedAt = Time.time;
+            initializedAt = Time.unscaledTime;
         }
 
         public static bool IsReady(string placementId) =>
-            isInitialized && Time.time >= readyAt.GetValueOrDefault(placementId, initializedAt + Delay);
+            isInitialized && Time.unscaledTime >= readyAt.GetValueOrDefault(placementId, initializedAt + Delay);
 
         public static void Show(string placementId, ShowOptions options = null)
         {
             if (!IsReady(placementId)) { options?.resultCallback?.Invoke(ShowResult.Failed); return; }
             shown.Add(placementId);
-            readyAt[placementId] = Time.time + Delay;
+            readyAt[placementId] = Time.unscaledTime + Delay;
             options?.resultCallback?.Invoke(ShowResult.Finished);
         }
 
@@ -74,9 +74,9 @@ namespace ChartboostSDK
         public static event Action<CBLocation, CBImpressionError> didFailToLoadRewardedVideo;
 
         static bool Ready(Dictionary<CBLocation, float> cache, CBLocation location) =>
-            cache.TryGetValue(location, out float at) && Time.time >= at;
+            cache.TryGetValue(location, out float at) && Time.unscaledTime >= at;
 
-        public static void cacheInterstitial(CBLocation location) => interstitials.TryAdd(location, Time.time + Delay);
+        public static void cacheInterstitial(CBLocation location) => interstitials.TryAdd(location, Time.unscaledTime + Delay);
         public static bool hasInterstitial(CBLocation location) => Ready(interstitials, location);
 
         public static void showInterstitial(CBLocation location)
@@ -86,7 +86,7 @@ namespace ChartboostSDK
             shown.Add("interstitial " + location);
         }
 
-        public static void cacheRewardedVideo(CBLocation location) => rewardedVideos.TryAdd(location, Time.time + Delay);
+        public static void cacheRewardedVideo(CBLocation location) => rewardedVideos.TryAdd(location, Time.unscaledTime + Delay);
         public static bool hasRewardedVideo(CBLocation location) => Ready(rewardedVideos, location);
 
         public static void showRewardedVideo(CBLocation location)

@@ -31,9 +31,7 @@ namespace UnityEngine
 
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
         {
-            GameObject copy = Engine.Clone(original as GameObject ?? ((Component)(Object)original).gameObject, null);
-            copy.transform.position = position;
-            copy.transform.rotation = rotation;
+            GameObject copy = Engine.Clone(original as GameObject ?? ((Component)(Object)original).gameObject, position, rotation);
             if (original is GameObject) return (T)(Object)copy;
             return (T)(Object)copy.GetComponent(original.GetType());
         }

@@ -46,15 +46,21 @@ namespace UnityEngine
             for (double elapsed = 0; elapsed < seconds - Epsilon; elapsed += deltaTime) Step(deltaTime);
         }
 
-        /// <summary>One frame: Start, FixedUpdate, Update, Invoke, coroutines, end of frame, destruction, scene loads.</summary>
+        /// <summary>
+        /// One frame: Start, FixedUpdate (once per 0.02 s of game time passed), Update, Invoke, coroutines, end of frame,
+        /// destruction, scene loads.
+        /// </summary>
         public static void Step(float deltaTime = 0.02f)
         {
             frame++;
             inStep = true; pastEndOfFrame = false;
             Time.Advance(deltaTime);
             foreach (MonoBehaviour mb in Running(false)) if (!mb.started && mb.isActiveAndEnabled) { mb.started = true; Call(mb, "Start"); }
-            foreach (MonoBehaviour mb in Running(true)) Call(mb, "FixedUpdate");
-            Resume(c => c.waitingFor is WaitForFixedUpdate);
+            for (float frameDeltaTime = Time.deltaTime; Time.NextFixedStep(frameDeltaTime);)
+            {
+                foreach (MonoBehaviour mb in Running(true)) Call(mb, "FixedUpdate");
+                Resume(c => c.waitingFor is WaitForFixedUpdate);
+            }
             foreach (MonoBehaviour mb in Running(true)) Call(mb, "Update");
             foreach (Invocation inv in invokes.Where(i => i.frame <= frame && Time.now >= i.at - Epsilon).ToList())
                 if (invokes.Remove(inv) && inv.owner) Invoke(inv.owner, inv.method, null);
@@ -130,9 +136,11 @@ namespace UnityEngine
 
         static void Activate(GameObject go)
         {
+            // Children that a script switches on from here are activated by that switch, not again below.
+            List<Transform> children = go.transform.Cast<Transform>().Where(child => child.gameObject.activeSelf).ToList();
             foreach (MonoBehaviour mb in go.components.OfType<MonoBehaviour>().ToList())
                 if (go.activeInHierarchy && !mb.destroyed) Wake(mb);
-            foreach (Transform child in go.transform) if (child.gameObject.activeSelf && go.activeInHierarchy) Activate(child.gameObject);
+            foreach (Transform child in children) if (child.gameObject.activeSelf && go.activeInHierarchy) Activate(child.gameObject);
         }
 
         static void Deactivate(GameObject go)
@@ -183,11 +191,27 @@ namespace UnityEngine
             c.destroyed = true;
         }
 
-        /// <summary>A copy of the object with its components (fields copied) and children, activated like the original.</summary>
-        internal static GameObject Clone(GameObject original, Transform parent)
+        /// <summary>
+        /// A copy of the object with its components (fields copied) and children, placed, then activated like the original.
+        /// As in Unity, a copied field that refers to the original, one of its children or their components refers to the
+        /// copy's counterpart.
+        /// </summary>
+        internal static GameObject Clone(GameObject original, Vector3 position, Quaternion rotation)
+        {
+            var map = new Dictionary<Object, Object>();
+            GameObject copy = Copy(original, null, map);
+            (copy.transform.position, copy.transform.rotation) = (position, rotation);
+            foreach (Component c in map.Values.OfType<Component>().Where(c => !(c is Transform)))
+                foreach (FieldInfo f in Fields(c.GetType())) f.SetValue(c, Remap(f.GetValue(c), map));
+            copy.SetActive(original.activeSelf);
+            return copy;
+        }
+
+        static GameObject Copy(GameObject original, Transform parent, Dictionary<Object, Object> map)
         {
             var copy = new GameObject(parent == null ? original.name + "(Clone)" : original.name) { tag = original.tag };
             copy.SetActive(false);
+            (map[original], map[original.transform]) = (copy, copy.transform);
             copy.transform.SetParent(parent, false);
             copy.transform.localPosition = original.transform.localPosition;
             copy.transform.localRotation = original.transform.localRotation;
@@ -196,15 +220,29 @@ namespace UnityEngine
                 var target = (Component)Activator.CreateInstance(c.GetType(), true);
                 target.gameObject = copy;
                 target.name = copy.name;
-                for (Type t = c.GetType(); t != typeof(MonoBehaviour) && t != typeof(Behaviour) && t != typeof(Component); t = t.BaseType)
-                    foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                        f.SetValue(target, f.GetValue(c));
+                foreach (FieldInfo f in Fields(c.GetType())) f.SetValue(target, f.GetValue(c));
                 if (c is Behaviour b) ((Behaviour)target).enabled = b.enabled;
                 copy.components.Add(target);
+                map[c] = target;
             }
-            foreach (Transform child in original.transform) Clone(child.gameObject, copy.transform);
-            copy.SetActive(original.activeSelf);
+            foreach (Transform child in original.transform) Copy(child.gameObject, copy.transform, map).SetActive(child.gameObject.activeSelf);
             return copy;
+        }
+
+        static IEnumerable<FieldInfo> Fields(Type type)
+        {
+            for (Type t = type; t != typeof(MonoBehaviour) && t != typeof(Behaviour) && t != typeof(Component); t = t.BaseType)
+                foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                    yield return f;
+        }
+
+        static object Remap(object value, Dictionary<Object, Object> map)
+        {
+            if (value is Object o) return map.GetValueOrDefault(o, o);
+            if (!(value is Object[] array)) return value;
+            var mapped = (Object[])array.Clone();
+            for (int i = 0; i < mapped.Length; i++) mapped[i] = (Object)Remap(mapped[i], map);
+            return mapped;
         }
 
         // ---------------- reflection calls ----------------
@@ -309,7 +347,7 @@ namespace UnityEngine
                 object current = top.Current;
                 if (current is IEnumerator nested) { co.stack.Push(nested); continue; }
                 co.waitingFor = current;
-                co.resumeFrame = current is WaitForEndOfFrame && inStep && !pastEndOfFrame ? frame : frame + 1;
+                co.resumeFrame = current is WaitForEndOfFrame && inStep && !pastEndOfFrame || current is WaitForFixedUpdate ? frame : frame + 1;
                 if (current is WaitForSeconds wait) co.resumeAt = Time.now + wait.seconds;
                 return;
             }

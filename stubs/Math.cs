@@ -70,9 +70,11 @@ namespace UnityEngine
             float angle = (float)Math.Acos(Mathf.Clamp(Dot(na, nb), -1f, 1f));
             float length = ma + (mb - ma) * t;
             if (angle < 1e-5f) return (na + (nb - na) * t).normalized * length;
-            float s = (float)Math.Sin(angle);
-            Vector3 dir = na * ((float)Math.Sin((1 - t) * angle) / s) + nb * ((float)Math.Sin(t * angle) / s);
-            return dir * length;
+            // Turns in the plane of both directions; opposite ones span none, so it turns through an axis at right angles.
+            Vector3 perp = nb - na * Dot(na, nb);
+            if (perp.magnitude < 1e-6f) perp = Cross(na, Math.Abs(na.x) < 0.9f ? right : up);
+            perp /= perp.magnitude;
+            return (na * (float)Math.Cos(t * angle) + perp * (float)Math.Sin(t * angle)) * length;
         }
     }
 

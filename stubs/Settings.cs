@@ -7,7 +7,7 @@ namespace UnityEngine
 {
     public static class Time
     {
-        internal static double now, unscaled;
+        internal static double now, unscaled, fixedNow;
         public static float time => (float)now;
         public static float deltaTime { get; private set; }
         public static float timeScale { get; set; } = 1f;
@@ -20,7 +20,16 @@ namespace UnityEngine
             unscaled += frameTime;
         }
 
-        internal static void Reset() { now = unscaled = 0; deltaTime = 0; timeScale = 1f; }
+        /// <summary>Takes the next 0.02 s fixed step when game time has reached it; deltaTime reads 0.02 inside it and the frame's after.</summary>
+        internal static bool NextFixedStep(float frameDeltaTime)
+        {
+            bool due = fixedNow + 0.02f <= now + 1e-5;
+            if (due) fixedNow += 0.02f;
+            deltaTime = due ? 0.02f : frameDeltaTime;
+            return due;
+        }
+
+        internal static void Reset() { now = unscaled = fixedNow = 0; deltaTime = 0; timeScale = 1f; }
     }
 
     public static class PlayerPrefs

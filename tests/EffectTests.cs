@@ -240,11 +240,14 @@ public class EffectTests : LevelTest
         (target.position, target.rotation) = (new Vector3(10, 0, 0), Quaternion.Euler(30, 90, 0));
         var follow = Engine.Spawn<AutomaticDampedRotation>(setup: d => (d.target, d.moveObject) = (target, true));
         var flat = Engine.Spawn<AutomaticDampedRotation>(setup: d => (d.target, d.onlyHorizontalRotation) = (target, true));
+        var across = Engine.Spawn<AutomaticDampedRotation>(setup: d => (d.target, d.moveObject, d.transform.position) = (Thing().transform, true, new Vector3(0, 0, -4)));
+        across.target.position = new Vector3(0, 0, 5);
         Engine.Run(1f);
         Assert.InRange(Quaternion.Dot(follow.transform.rotation, target.rotation), 0.5f, 0.999f);
         Assert.InRange(follow.transform.position.x, 1f, 9f);
         Engine.Run(10f);
         Assert.InRange(Quaternion.Dot(follow.transform.rotation, target.rotation), 0.999f, 1.001f);
+        Assert.InRange(Vector3.Distance(across.transform.position, across.target.position), 0f, 0.01f);
         Assert.Equal(0f, flat.transform.rotation.x);
         Assert.InRange(flat.transform.eulerAngles.y, 80f, 91f);
     }
@@ -275,10 +278,12 @@ public class EffectTests : LevelTest
     public void J75_mobile_control_rig_shows_children_and_adds_an_event_system()
     {
         GameObject rig = Thing("Rig", active: false);
-        GameObject stick = Thing("Stick", rig.transform, active: false);
+        Probe stick = Thing("Stick", rig.transform, active: false).AddComponent<Probe>();
+        Probe shown = Thing("Shown", rig.transform).AddComponent<Probe>();
         rig.AddComponent<UnityStandardAssets.CrossPlatformInput.MobileControlRig>();
         rig.SetActive(true);
-        Assert.True(stick.activeSelf);
+        Assert.True(stick.gameObject.activeSelf);
+        Assert.Equal((1, 1), (stick.enables, shown.enables));
         Engine.Step();
         EventSystem system = EventSystem.current;
         Assert.True(system.GetComponent<StandaloneInputModule>() && system.GetComponent<TouchInputModule>());

@@ -156,6 +156,9 @@ public class GameTests : LevelTest
         Look.Touch(new Vector2(0.1f, 0.1f));
         Engine.Run(0.2f);
         Assert.Equal(20f, Player.transform.eulerAngles.y, 1);
+        Look.Touch(new Vector2(1, 0));
+        Engine.Run(0.2f, 0.05f);
+        Assert.Equal(40f, Player.transform.eulerAngles.y, 1);
         Look.Touch(new Vector2(0, 1));
         Engine.Run(1f);
         Assert.Equal(315f, Player.myCamera.transform.localRotation.eulerAngles.x, 1);

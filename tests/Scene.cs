@@ -51,6 +51,15 @@ public abstract class EngineTest : IDisposable
     }
 }
 
+/// <summary>A script that counts what the engine sends it.</summary>
+public class Probe : MonoBehaviour
+{
+    public int enables, pings;
+    public Vector3 enabledAt;
+    void OnEnable() => (enables, enabledAt) = (enables + 1, transform.position);
+    void Ping() => pings++;
+}
+
 public abstract class MenuTest : EngineTest
 {
     /// <summary>The Menu scene: the boot controllers, then SceneMenu on the object tagged MenuScript, started.</summary>

@@ -89,9 +89,8 @@ public class ServiceTests : LevelTest
         Game.ButtonShowAd();
         Assert.True(ads.adFailMessage.activeSelf && ads.buttonShowAd.interactable);
         Assert.Equal("Watch an ad", label.text);
-        Game.ButtonResume();
+        Game.ButtonAdFailBack();
         Engine.Run(3.5f);
-        Game.ButtonPause();
         Game.ButtonShowAd();
         Assert.Equal(1f, Time.timeScale);
         Assert.Equal("You already watched an ad in this level!", label.text);
