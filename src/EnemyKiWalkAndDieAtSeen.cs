@@ -191,11 +191,14 @@ public class EnemyKiWalkAndDieAtSeen : MonoBehaviour {
 
 				}else if(distance < walkRange){
 
+					// A hit stops the agent; patrol starts it again.
+					this.AgentStart();
 					// Resuming patrol restores full health and the animator speed.
 					if(this.isWalking == false){
 						this.triggerDamageZone.SetActive(false);
 						this.anim.speed = 1;
 						this.currentHealth = this.health;
+						this.StopCoroutine ("WalkOverWaypoints");
 						this.StartCoroutine ("WalkOverWaypoints");
 					}
 
@@ -262,6 +265,7 @@ public class EnemyKiWalkAndDieAtSeen : MonoBehaviour {
 			if (wpSettings.GetDestroy () == true) {
 				this.AgentStop();
 				Destroy(this.gameObject);
+				yield break;
 
 			} else if (wpSettings.GetWait()==true) {
 
@@ -459,7 +463,6 @@ public class EnemyKiWalkAndDieAtSeen : MonoBehaviour {
 		int count = 0;
 		foreach(Transform child in parent){
 			count += 1;
-			count += CountChildren (child);
 		}
 
 		return count;

@@ -239,7 +239,7 @@ public class EnemyKiWalkAndFollow : MonoBehaviour {
 				else if(distance < walkRange){
 					
 					//WAYPOINTS
-					if(isWalking == false){StopCoroutine("WalkOverWaypoints");StartCoroutine(WalkOverWaypoints());}
+					if(isWalking == false){StopCoroutine("WalkOverWaypoints");StartCoroutine("WalkOverWaypoints");}
 					PlayNormalSound();
 					sleepTimeMain = 1.0f;
 					yield return null;
@@ -476,7 +476,6 @@ public class EnemyKiWalkAndFollow : MonoBehaviour {
 		int total = 0;
 		foreach(Transform child in theElement){
 			total++;
-			total += CountChildren(child);
 		}
 		return total;
 	}

@@ -157,6 +157,7 @@ public class EventDungeonMonsterBehindDoor : MonoBehaviour {
             if (!doorLockedMsgShown)
             {
                 GameController.Instance.SetMessage("You need a key to open this door!", 5);
+                doorLockedMsgShown = true;
             }
             AudioSource.PlayClipAtPoint(soundDoorLocked, entryDoor.position);
         }

@@ -16,7 +16,7 @@ public class FadeInOut : MonoBehaviour
     {
         FadeImg.gameObject.SetActive(true);
         FadeImg.color = Color.Lerp(FadeImg.color, Color.clear, fadeSpeed * Time.deltaTime);
-        while (FadeImg.color.a >= 0.95f)
+        while (FadeImg.color.a >= 0.05f)
         {
             FadeImg.color = Color.Lerp(FadeImg.color, Color.clear, fadeSpeed * Time.deltaTime);
             yield return new WaitForEndOfFrame();
@@ -27,12 +27,12 @@ public class FadeInOut : MonoBehaviour
     {
         Debug.Log("Test2");
         FadeImg.gameObject.SetActive(true);
-        while (FadeImg.color.a >= 0.95f)
+        while (FadeImg.color.a < 0.95f)
         {
             FadeImg.color = Color.Lerp(FadeImg.color, Color.black, fadeSpeed * Time.deltaTime);
             yield return new WaitForEndOfFrame();
         }
-        FadeImg.gameObject.SetActive(false);
+        FadeImg.color = Color.black;
     }
 
     void StartScene()

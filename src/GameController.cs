@@ -35,6 +35,7 @@ public class GameController : MonoBehaviour {
     public IngameAdController ingameAdController;
 
     UnityStandardAssets.ImageEffects.MotionBlur motionBlurComponent;
+    Coroutine motionBlurCoroutine;
     [Space(10)]
     public GameObject controlsParent;
     public GameObject interfaceNonVrParent;
@@ -249,8 +250,8 @@ public class GameController : MonoBehaviour {
     {
         if (!VR_MODE && GlobalGameController.Instance.SettingsGetMotionBlur())
         {
-            StopCoroutine("ApplyMotionBlurEffect");
-            StartCoroutine(ApplyMotionBlurEffect(duration, intensity, fadeInTime, fadeOutTime, extraBlur));
+            if (motionBlurCoroutine != null) StopCoroutine(motionBlurCoroutine);
+            motionBlurCoroutine = StartCoroutine(ApplyMotionBlurEffect(duration, intensity, fadeInTime, fadeOutTime, extraBlur));
         }
     }
 

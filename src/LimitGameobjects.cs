@@ -41,10 +41,13 @@ public class LimitGameobjects : MonoBehaviour {
 			}
 		}
 
+		int activeChilds = 0;
+		foreach (Transform child in container) { if (child.gameObject.activeSelf) activeChilds++; }
+
 		//Destroy instead of SetActive(false)
 		if (DestroyInsteadOfActivate) {
 			containerChilds = container.childCount;
-			while (maxObjects != containerChilds - de_activatetCollectibles){
+			while (maxObjects < activeChilds - de_activatetCollectibles){
 				randomChild = UnityEngine.Random.Range(0, containerChilds);
 				if (container.GetChild(randomChild).gameObject.activeSelf){
 					container.GetChild(randomChild).gameObject.SetActive(false);
@@ -60,7 +63,7 @@ public class LimitGameobjects : MonoBehaviour {
 			containerChilds = container.childCount;
 			
 
-			while (de_activatetCollectibles != maxObjects){
+			while (de_activatetCollectibles < maxObjects && activeChilds + de_activatetCollectibles < containerChilds){
 				randomChild = UnityEngine.Random.Range(0, containerChilds);
 				if (!container.GetChild(randomChild).gameObject.activeSelf){
 					container.GetChild(randomChild).gameObject.SetActive(true);

@@ -102,9 +102,9 @@ public class MaterialFadeAtSeen : MonoBehaviour {
 		Vector3 direction = enemyRayEndPosition.position - playerRayStartposition.position;
 		// The field of view is split evenly around forward: 90 degrees allows 45 on each side.
 		if(Vector3.Angle(direction, playerRayStartposition.forward) <= playerFieldOfViewDegrees * 0.5f) {
-			// Any collider hit within playerFieldOfViewDistance counts as seen.
+			// Only a first hit within playerFieldOfViewDistance on this object or its ray end counts as seen.
 			if (Physics.Raycast(playerRayStartposition.position, direction, out hit, playerFieldOfViewDistance)) {
-				return true;
+				return hit.transform == enemyRayEndPosition || hit.transform == transform;
 			}
 		}
 		return false;

@@ -145,7 +145,7 @@ public class MobileFPSController : MonoBehaviour
             if (Time.time > footstepTime)
             {
                 footstepTime = Time.time + footstepMultiplier;
-                int randomFootstep = Random.Range(1, footstepSounds.Length);
+                int randomFootstep = footstepSounds.Length > 1 ? Random.Range(1, footstepSounds.Length) : 0;
                 myAudioSource.clip = footstepSounds[randomFootstep];
                 myAudioSource.PlayOneShot(myAudioSource.clip);
                 footstepSounds[randomFootstep] = footstepSounds[0];

@@ -45,7 +45,7 @@ public class MoveToTargetAndDestroy : MonoBehaviour {
 
         if (!useNavMeshAgent) {
 
-            if (Vector3.Distance(target.position, this.transform.position) > offset) {
+            if (Vector3.Distance(new Vector3(target.position.x, 0, target.position.z), this.transform.position) > offset) {
 
                 float step = speed * Time.deltaTime;
 

@@ -7,6 +7,7 @@ public class PlayerSounds : MonoBehaviour {
     public AudioClip[] soundsBreath;
     public AudioSource audioSourceBreath;
     Coroutine fadeOutCoroutine;
+    Coroutine playAndLoopCoroutine;
     
     void StopAllBreathInvokesAndCoroutines() {
         CancelInvoke("StopSoundBreath");
@@ -15,11 +16,15 @@ public class PlayerSounds : MonoBehaviour {
             StopCoroutine(fadeOutCoroutine);
             fadeOutCoroutine = null;
         }
+        if (playAndLoopCoroutine != null) {
+            StopCoroutine(playAndLoopCoroutine);
+            playAndLoopCoroutine = null;
+        }
     }
 
     public void PlaySoundBreathAndLoopAnother(int soundIndex1, float volume1, int soundIndex2, float volume2,
                                               float duration2 = 0, float fadeTime2 = 1.0F) {
-        StartCoroutine(DoPlaySoundBreathAndLoopAnother(soundIndex1, volume1, soundIndex2, volume2, duration2, fadeTime2));
+        playAndLoopCoroutine = StartCoroutine(DoPlaySoundBreathAndLoopAnother(soundIndex1, volume1, soundIndex2, volume2, duration2, fadeTime2));
     }
 
     IEnumerator DoPlaySoundBreathAndLoopAnother(int soundIndex1, float volume1, int soundIndex2, float volume2, 

@@ -141,9 +141,7 @@ public class QuestLevelForest : CollectQuest
             ingameAdController.SetAdsActive(false);
 
             Invoke("ActivateTriggerGargoyle", 2);
-        }
-        else
-        {
+
             GooglePlayGamesController.Instance.AchievementUnlock("ACHIEVEMENT_ID_FOREST_PLACEHOLDER");
         }
     }

@@ -31,7 +31,7 @@ public class RandomSound : MonoBehaviour
         my_audiosource.clip = sound;
         my_audiosource.Play();
 
-        yield return new WaitForSeconds(10);
+        yield return new WaitForSeconds(Mathf.Max(10, sound.length));
 
         if (destroyAfterFinish)
             Destroy(gameObject);

@@ -51,9 +51,9 @@ public class SendDamageWithRaycast : MonoBehaviour {
 
 	IEnumerator SendDamage () {
 		while (true) {
-			// A deactivated zone ends the loop and clears the flag, so a later stay can start it
-			// again.
-			if (triggerZone.activeSelf == false) {
+			// A destroyed or deactivated zone ends the loop and clears the flag, so a later stay can
+			// start it again.
+			if (triggerZone == null || triggerZone.activeSelf == false) {
 				target = null;
 				sendDamageIsRunning = false;
 				yield break;

@@ -19,8 +19,8 @@ public class WaypointsSettings : MonoBehaviour
 	{
 		if (randomWaitTime)
 		{
-			// The float Range includes both ends. With 5 and 20 the result lies between 5 and 21.
-			return Random.Range(waitTimeMin, waitTimeMax + 1f);
+			// The float Range includes both ends. With 5 and 20 the result lies between 5 and 20.
+			return Random.Range(waitTimeMin, waitTimeMax);
 		}
 		return waitTime;
 	}

@@ -213,6 +213,7 @@ namespace UnityEngine
         public const float Deg2Rad = (float)(Math.PI / 180.0);
         public const float Rad2Deg = (float)(180.0 / Math.PI);
         public static float Abs(float f) => Math.Abs(f);
+        public static float Max(float a, float b) => Math.Max(a, b);
         public static float Pow(float f, float p) => (float)Math.Pow(f, p);
         public static float Tan(float f) => (float)Math.Tan(f);
         public static float Atan(float f) => (float)Math.Atan(f);

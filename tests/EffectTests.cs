@@ -86,6 +86,11 @@ public class EffectTests : LevelTest
         Engine.Run(2f);
         Assert.Equal(1f, ghost.material.color.a);
         ghost.enemyRayEndPosition.position = new Vector3(0, 0, 10);
+        SphereCollider wall = Thing("Wall").AddComponent<SphereCollider>();
+        wall.transform.position = new Vector3(0, 0, 5);
+        Engine.Run(2f);
+        Assert.True(hidden.activeSelf);
+        Object.Destroy(wall.gameObject);
         Engine.Run(0.3f);
         Assert.False(hidden.activeSelf);
         Engine.Run(2f);
@@ -182,6 +187,12 @@ public class EffectTests : LevelTest
         Engine.Spawn<LimitGameobjects>(setup: l => (l.container, l.maxObjects, l.DestroyInsteadOfActivate) = (keys, 3, false));
         Engine.Step();
         Assert.Equal(3, keys.Cast<Transform>().Count(k => k.gameObject.activeSelf));
+        Transform few = Thing("Few").transform;
+        for (int i = 0; i < 2; i++) Thing("Bird", few);
+        Engine.Spawn<LimitGameobjects>(setup: l => (l.container, l.maxObjects) = (few, 3));
+        Engine.Spawn<LimitGameobjects>(setup: l => (l.container, l.maxObjects, l.DestroyInsteadOfActivate) = (keys, 4, false));
+        Engine.Run(0.1f);
+        Assert.Equal((2, 6), (few.childCount, keys.Cast<Transform>().Count(k => k.gameObject.activeSelf)));
     }
 
     [Fact]
@@ -256,7 +267,7 @@ public class EffectTests : LevelTest
     public void J74_move_to_target_faces_it_and_is_destroyed_there()
     {
         var player = new GameObject("Player") { tag = "Player" };
-        player.transform.position = new Vector3(10, 0, 0);
+        player.transform.position = new Vector3(10, 2, 0);
         var walker = Engine.Spawn<MoveToTargetAndDestroy>(setup: m => (m.speed, m.offset, m.triggerAnimator, m.animTrigger) = (2f, 1f, true, "Walk"));
         var agent = Engine.Spawn<MoveToTargetAndDestroy>(setup: m =>
         {
@@ -299,13 +310,14 @@ public class EffectTests : LevelTest
         Engine.Step();
         Assert.Equal((0f, 100f), (fade.FadeImg.crossFadeAlpha, fade.FadeImg.crossFadeDuration));
         fade.SendMessage("StartScene");
-        Engine.Run(0.3f);
-        Assert.False(fade.FadeImg.gameObject.activeSelf);
-        Assert.True(fade.FadeImg.color.a < 0.95f);
-        fade.FadeImg.color = Color.white;
+        Engine.Run(1f);
+        Assert.True(fade.FadeImg.gameObject.activeSelf && fade.FadeImg.color.a < 0.95f);
+        Assert.True(RunUntil(() => !fade.FadeImg.gameObject.activeSelf, 6f));
+        Assert.True(fade.FadeImg.color.a < 0.05f);
         fade.EndScene(1);
         Engine.Run(1f);
-        Assert.True(fade.FadeImg.enabled && fade.FadeImg.gameObject.activeSelf);
-        Assert.InRange(fade.FadeImg.color.r, 0.5f, 0.995f);
+        Assert.InRange(fade.FadeImg.color.a, 0.05f, 0.95f);
+        Engine.Run(6f);
+        Assert.True(fade.FadeImg.enabled && fade.FadeImg.gameObject.activeSelf && fade.FadeImg.color == Color.black);
     }
 }

@@ -50,13 +50,27 @@ public class EnemyTests : LevelTest
 
     static List<(float time, float amount)> Hits(Transform player) => player.GetComponent<DamageProbe>().hits;
 
+    /// <summary>
+    /// Over that time, the route's waypoints (indexes) that the enemy comes within 3 m of, after the first (which it may
+    /// only pass on its way back to the route); each should follow the one before.
+    /// </summary>
+    static void VisitsInTurn(Component enemy, Transform route, float seconds)
+    {
+        List<int> visits = Watch(() => route.Cast<Transform>().ToList().FindIndex(w => Vector3.Distance(w.position, enemy.transform.position) < 3f), seconds)
+            .Where(i => i >= 0).Skip(1).ToList();
+        Assert.True(visits.Count > 3);
+        Assert.All(visits.Zip(visits.Skip(1)), v => Assert.Equal((v.First + 1) % route.childCount, v.Second));
+    }
+
     [Fact]
     public void J37_walk_and_follow_idles_patrols_and_attacks_when_seen()
     {
         Transform player = Target(new Vector3(0, 0, 60));
         var wall = new GameObject("Wall").AddComponent<SphereCollider>();
         (wall.transform.position, wall.radius) = (new Vector3(0, 0, 14), 2f);
-        EnemyKiWalkAndFollow enemy = Enemy<EnemyKiWalkAndFollow>(e => (e.target, e.waypoints) = (player, Route(Point(new Vector3(0, 0, 5)), Point(new Vector3(0, 0, -5)))));
+        Transform route = Route(Point(new Vector3(0, 0, 5)), Point(new Vector3(0, 0, -5)), Point(new Vector3(6, 0, -10)));
+        Thing("Marker", route.GetChild(0));
+        EnemyKiWalkAndFollow enemy = Enemy<EnemyKiWalkAndFollow>(e => (e.target, e.waypoints) = (player, route));
         Animator anim = enemy.GetComponent<Animator>();
         Engine.Run(4f);
         Assert.Equal(Vector3.zero, enemy.transform.position);
@@ -64,6 +78,10 @@ public class EnemyTests : LevelTest
         Engine.Run(8f);
         Assert.True(anim.GetBool("Walk"));
         Assert.NotEqual(Vector3.zero, enemy.transform.position);
+        player.position = new Vector3(0, 0, 60);
+        Engine.Run(3f);
+        player.position = new Vector3(0, 0, 20);
+        VisitsInTurn(enemy, route, 40f);
         Assert.Empty(Hits(player));
         Object.Destroy(wall.gameObject);
         Assert.True(RunUntil(() => Hits(player).Count == 2, 20f));
@@ -76,7 +94,7 @@ public class EnemyTests : LevelTest
     [Fact]
     public void Waypoints_make_the_enemy_wait_then_destroy_it()
     {
-        Transform player = Target(new Vector3(0, 0, -30));
+        Transform player = Target(new Vector3(0, 0, -25));
         EnemyKiWalkAndFollow enemy = Enemy<EnemyKiWalkAndFollow>(e => (e.target, e.waypoints) =
             (player, Route(Point(new Vector3(0, 0, 3), wait: true), Point(new Vector3(0, 0, 6), destroy: true))));
         Assert.True(RunUntil(() => enemy.GetComponent<Animator>().GetBool("Idle"), 4f));
@@ -135,6 +153,26 @@ public class EnemyTests : LevelTest
         Assert.True(RunUntil(() => !agent.isStopped, 32f));
     }
 
+    [Fact]
+    public void J39_walk_and_die_patrols_every_waypoint_in_turn()
+    {
+        Transform player = Target(new Vector3(0, 0, 20));
+        Transform route = Route(Point(new Vector3(0, 0, 8)), Point(new Vector3(0, 0, -8)), Point(new Vector3(8, 0, 0)));
+        Thing("Marker", route.GetChild(0));
+        EnemyKiWalkAndDieAtSeen enemy = Enemy<EnemyKiWalkAndDieAtSeen>(e => (e.target, e.anim, e.waypoints, e.fieldOfViewDistance) = (player, e.GetComponent<Animator>(), route, 0f));
+        Engine.Run(0.5f);
+        enemy.SendMessage("ApplyDamage", 40f);
+        VisitsInTurn(enemy, route, 20f);
+        player.position = enemy.transform.position;
+        Assert.True(RunUntil(() => enemy.triggerDamageZone.activeSelf, 1.1f));
+        player.position = new Vector3(0, 0, 20);
+        Assert.True(RunUntil(() => !enemy.triggerDamageZone.activeSelf, 12f));
+        VisitsInTurn(enemy, route, 30f);
+        var doomed = Enemy<EnemyKiWalkAndDieAtSeen>(e => (e.target, e.anim, e.waypoints) = (player, e.GetComponent<Animator>(), Route(Point(Vector3.zero, destroy: true))));
+        Engine.Run(0.1f);
+        Assert.True(doomed == null);
+    }
+
     static PlayerHealth Health(string difficulty)
     {
         PlayerPrefs.SetString("CurrentDifficulty", difficulty);
@@ -190,12 +228,17 @@ public class EnemyTests : LevelTest
     public void J41_gaze_damage_reaches_a_seen_enemy_in_the_zone()
     {
         Level(vr: false);
-        Transform enemy = new GameObject("Spider") { tag = "Enemy" }.transform;
-        enemy.gameObject.AddComponent<SphereCollider>();
-        DamageProbe probe = enemy.gameObject.AddComponent<DamageProbe>();
-        enemy.position = new Vector3(0, 0, 10);
-        var zone = new GameObject("Zone") { tag = "TriggerZoneEnemy" }.AddComponent<SphereCollider>();
-        zone.transform.SetParent(enemy, false);
+        (DamageProbe, SphereCollider) Spider()
+        {
+            Transform spider = new GameObject("Spider") { tag = "Enemy" }.transform;
+            spider.gameObject.AddComponent<SphereCollider>();
+            spider.position = new Vector3(0, 0, 10);
+            var trigger = new GameObject("Zone") { tag = "TriggerZoneEnemy" }.AddComponent<SphereCollider>();
+            trigger.transform.SetParent(spider, false);
+            return (spider.gameObject.AddComponent<DamageProbe>(), trigger);
+        }
+        var (probe, zone) = Spider();
+        Transform enemy = probe.transform;
         SendDamageWithRaycast gaze = Engine.Spawn<SendDamageWithRaycast>();
         Engine.Step();
         gaze.OnTriggerStay(zone);
@@ -219,6 +262,12 @@ public class EnemyTests : LevelTest
         gaze.OnTriggerStay(zone);
         Engine.Run(0.8f);
         Assert.Equal(40f, probe.hits.Last().amount);
+        Object.Destroy(enemy.gameObject);
+        Engine.Run(1f);
+        (probe, zone) = Spider();
+        gaze.OnTriggerStay(zone);
+        Engine.Run(0.8f);
+        Assert.Single(probe.hits);
     }
 
     [Fact]
@@ -226,7 +275,7 @@ public class EnemyTests : LevelTest
     {
         var point = new GameObject("Waypoint").AddComponent<WaypointsSettings>();
         float[] waits = Enumerable.Range(0, 300).Select(_ => point.GetWaitTime()).ToArray();
-        Assert.True(waits.Min() >= 5f && waits.Max() <= 21f && waits.Max() > 20f);
+        Assert.True(waits.Min() >= 5f && waits.Max() <= 20f && waits.Max() > 19.5f);
         point.randomWaitTime = false;
         Assert.Equal(10f, point.GetWaitTime());
         EditorWaypoints editor = new GameObject("Route").AddComponent<EditorWaypoints>();

@@ -58,8 +58,8 @@ public class QuestTests : LevelTest
         Engine.Step();
         Assert.Equal("Found 9 / 10 origami birds.", Game.guiTextMessage.text);
         quest.SendMessage("OnTriggerEnter", Touching("Collectibles"));
-        quest.SendMessage("OnTriggerEnter", Touching("Collectibles"));
         Assert.Equal(100.0, PlayGames.progress["ACHIEVEMENT_ID_FOREST_PLACEHOLDER"]);
+        quest.SendMessage("OnTriggerEnter", Touching("Collectibles"));
         Engine.Run(1.9f);
         Assert.False(quest.gargoyleTriggerToActivate.activeSelf);
         Engine.Run(0.2f);
