@@ -39,10 +39,10 @@ public class GooglePlayGamesController : MonoBehaviour
             }
             Destroy(gameObject);
         }
-        Awake2();
+        ActivatePlayGamesPlatform();
     }
 
-    private void Awake2()
+    private void ActivatePlayGamesPlatform()
     {
         GooglePlayGames.PlayGamesPlatform.DebugLogEnabled = false;
         // Activate makes PlayGamesPlatform the active Social platform, so the Social calls below
