@@ -132,18 +132,18 @@ public class AdvertisementController : MonoBehaviour {
 		// Dispatch uses the runtime type. Any other component, or null, only logs a warning and no
 		// one is told the result.
 		if(currentCallbackScript is SceneMenu)
-			((SceneMenu)currentCallbackScript.gameObject.GetComponent<SceneMenu>()).AdvertisementController_OnRewardedAdSuccessful();
+			currentCallbackScript.gameObject.GetComponent<SceneMenu>().AdvertisementController_OnRewardedAdSuccessful();
 		else if(currentCallbackScript is IngameAdController)
-			((IngameAdController)currentCallbackScript.gameObject.GetComponent<IngameAdController>()).AdvertisementController_OnRewardedAdSuccessful();
+			currentCallbackScript.gameObject.GetComponent<IngameAdController>().AdvertisementController_OnRewardedAdSuccessful();
 		else
 			Debug.LogWarning ("---AdvertisementController: KEINE CALLBACK REFERENZ GEFUNDEN---");		
 	}
 
 	private void SendCallbackRewardedAdFailed(){
 		if(currentCallbackScript is SceneMenu)
-			((SceneMenu)currentCallbackScript.gameObject.GetComponent<SceneMenu>()).AdvertisementController_OnRewardedAdFailed();
+			currentCallbackScript.gameObject.GetComponent<SceneMenu>().AdvertisementController_OnRewardedAdFailed();
 		else if(currentCallbackScript is IngameAdController)
-			((IngameAdController)currentCallbackScript.gameObject.GetComponent<IngameAdController>()).AdvertisementController_OnRewardedAdFailed();
+			currentCallbackScript.gameObject.GetComponent<IngameAdController>().AdvertisementController_OnRewardedAdFailed();
 		else
 			Debug.LogWarning ("---AdvertisementController: KEINE CALLBACK REFERENZ GEFUNDEN---");		
 	}
