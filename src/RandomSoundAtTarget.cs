@@ -28,7 +28,6 @@ public class RandomSoundAtTarget : MonoBehaviour
 
             Vector3 targetPos = target.transform.position;
             Vector3 targetDirection = target.transform.forward;
-            Quaternion targetRotation = target.transform.rotation;
 
             Vector3 playPos = targetPos + (targetDirection * playDistance);
 

@@ -38,7 +38,7 @@ public class SceneWinScreen : MonoBehaviour {
 	void Awake () {
 		// Only a stored value of exactly 1 selects VR. A missing key reads as 0, which means
 		// non-VR.
-		VR_MODE = (PlayerPrefs.GetInt("VR", 0) == 1 ? true : false);
+		VR_MODE = PlayerPrefs.GetInt("VR", 0) == 1;
 		interfaceNonVR.SetActive(!VR_MODE);
 		interfaceVR.SetActive(VR_MODE);
 	}
