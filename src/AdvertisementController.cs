@@ -98,7 +98,7 @@ public class AdvertisementController : MonoBehaviour {
 		int randomCounter = Random.Range (0, 100);
 
 		//Zeige Unity Ads
-		if (randomCounter <= 25) {
+		if (randomCounter <= GlobalVariables.rndAdChance_Network_UnityAds) {
 			//Falls Ad nicht geklappt hat, zeige nächste Ad (hier Chartboost)
 			if(!ShowNormalAdvertisement_UnityAds()) { ShowNormalAdvertisement_Chartboost(); Debug.Log("---AdvertisementController: UnityAds Ad failed, zeige nun Chartboost Ad an---");}
 		}else if (randomCounter <= 100) {
@@ -156,7 +156,7 @@ public class AdvertisementController : MonoBehaviour {
 		int randomCounter = Random.Range (0, 100);
 
 		//Zeige Unity Ads
-		if (randomCounter <= 50) {
+		if (randomCounter <= GlobalVariables.rewAdChance_Network_UnityAds) {
 			//Falls Ad nicht geklappt hat, zeige nächste Ad (hier Chartboost)
 			if(!ShowRewardedAdvertisement_UnityAds(callbackScript)) { 
 				Debug.Log("---AdvertisementController: UnityAds Ad failed, zeige nun Chartboost Ad an---");

@@ -88,7 +88,7 @@ public class SceneGameOverScreen : MonoBehaviour
 		textLoading.gameObject.SetActive(true);
 		textLoading_VR.gameObject.SetActive(true);
 
-		if (VR_MODE == false && Random.Range(1, 101) <= 50) 
+		if (VR_MODE == false && Random.Range(1, 101) <= GlobalVariables.rndAdChance_GameOverScreen_TryAgain) 
 		{
 			AdvertisementController.Instance.ShowRandomNormalAdvertisement ();
 			yield return new WaitForSeconds (2f);
@@ -122,7 +122,7 @@ public class SceneGameOverScreen : MonoBehaviour
 
 		if (VR_MODE) 
 		{
-			if (Random.Range(1, 101) <= 70)
+			if (Random.Range(1, 101) <= GlobalVariables.rndAdChance_GameOverScreen_ReturnToMenu_VR)
 			{
 				AdvertisementController.Instance.ShowRandomNormalAdvertisement ();
 				yield return new WaitForSeconds (2f);
@@ -130,7 +130,7 @@ public class SceneGameOverScreen : MonoBehaviour
 		}
 		else 
 		{
-			if (Random.Range(1, 101) <= 60) 
+			if (Random.Range(1, 101) <= GlobalVariables.rndAdChance_GameOverScreen_ReturnToMenu) 
 			{
 				AdvertisementController.Instance.ShowRandomNormalAdvertisement ();
 				yield return new WaitForSeconds (2f);

@@ -427,7 +427,7 @@ public class SceneMenu : MonoBehaviour
         {
             lvl = "VrWarmup";
 
-            if (Random.Range (0, 101) <= 80) 
+            if (Random.Range (0, 101) <= GlobalVariables.rndAdChance_Menu_StartLevel_VR) 
             {
                 ShowAd ();
                 yield return new WaitForSeconds (2f);
@@ -435,7 +435,7 @@ public class SceneMenu : MonoBehaviour
         }
         else 
         {
-            if (Random.Range (0, 101) <= 65) 
+            if (Random.Range (0, 101) <= GlobalVariables.rndAdChance_Menu_StartLevel) 
             {
                 ShowAd ();
                 yield return new WaitForSeconds (2f);

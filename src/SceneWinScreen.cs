@@ -115,7 +115,7 @@ public class SceneWinScreen : MonoBehaviour {
 			// Random.Range with ints excludes the upper bound, so this is 80 out of 1..100. No ad
 			// is shown once the store page was opened. The 2 s wait lets the ad come up before
 			// loading.
-			if (Random.Range(1, 101) <= 80 && showAd) {
+			if (Random.Range(1, 101) <= GlobalVariables.rndAdChance_WinScreen_NextLevel && showAd) {
 				AdvertisementController.Instance.ShowRandomNormalAdvertisement();
 				yield return new WaitForSeconds(2f);
 			}
@@ -142,7 +142,7 @@ public class SceneWinScreen : MonoBehaviour {
 		if (VR_MODE) {
 			// Going to the menu in VR uses a 90 in 100 chance. The next-level path in VR never
 			// shows an ad.
-			if (Random.Range(1, 101) <= 90 && showAd) {
+			if (Random.Range(1, 101) <= GlobalVariables.rndAdChance_WinScreen_ReturnToMenu_VR && showAd) {
 				AdvertisementController.Instance.ShowRandomNormalAdvertisement();
 				yield return new WaitForSeconds(2f);
 			}
@@ -150,7 +150,7 @@ public class SceneWinScreen : MonoBehaviour {
 			loadSceneWithProgress.Do("Menu", textLoading_VR);
 		} else {
 			textHint.SetActive(true);
-			if (Random.Range(1, 101) <= 80 && showAd) {
+			if (Random.Range(1, 101) <= GlobalVariables.rndAdChance_WinScreen_ReturnToMenu && showAd) {
 				AdvertisementController.Instance.ShowRandomNormalAdvertisement();
 				yield return new WaitForSeconds(2f);
 			}
